@@ -20,6 +20,11 @@ namespace plugins
         private string gsXmlPrefeitura = "";
         private string gsNumeroNota = "";
 
+        static plugin_fortaleza()
+        {
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = ValidaCertificado;
+        }
+
         public void Versao(ref string versao)
         {
             versao = VERSAONOVA;
@@ -189,6 +194,7 @@ namespace plugins
                 beltaroConsultarLoteRpsEnvio.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.ItemElementName = envio.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.ItemElementName;
                 beltaroConsultarLoteRpsEnvio.ConsultarLoteRpsEnvio.Prestador.InscricaoMunicipal = envio.EnviarLoteRpsEnvio.LoteRps.InscricaoMunicipal;
                 beltaroConsultarLoteRpsEnvio.ConsultarLoteRpsEnvio.Protocolo = protocolo;
+                beltaroConsultarLoteRpsEnvio.Ambiente = envio.Ambiente;
                 string situacao = "1";
                 // Polls at most tentativas times, sleeping intervalo seconds after each attempt
                 // that is not final. Situation 3 or 4 means the city finished processing. If
@@ -1151,9 +1157,8 @@ namespace plugins
         /// </summary>
         public string verificaNumeroNfse(string resp, string cnpj)
         {
-            // This flag is read from FunGenericas, while MontaCompNfse and MontaRetCancelamento
-            // use this class's own copy of the reader.
-            if (!FunGenericas.CarregaParamNumeroNotaPrefeitura(cnpj))
+            // This flag is read with the same reader that MontaCompNfse and MontaRetCancelamento use.
+            if (!CarregaParamNumeroNotaPrefeitura(cnpj))
             {
                 //Se o número da nfse for maior do que o suportado, o mesmo será atualizado na tag Numero.
                 XmlDocument xmlDocObj = new XmlDocument();
@@ -1163,7 +1168,7 @@ namespace plugins
                 if (nListNumeroObj != null && nListNumeroObj.Count > 0)
                 {
                     string numeroOriginal = nListNumeroObj[0].InnerText;
-                    string numeroFormatado = FunGenericas.retornaNumeroNfse(numeroOriginal);
+                    string numeroFormatado = retornaNumeroNfse(numeroOriginal);
 
                     resp = resp.Replace("<Numero>" + numeroOriginal + "</Numero>", "<Numero>" + numeroFormatado + "</Numero>");
                 }
