@@ -116,14 +116,15 @@ namespace prefeitura_fortaleza
         private string Executa(string nome, XmlDocument dados)
         {
             string raiz;
+            Func<XmlDocument, XmlDocument, string> operacao;
             switch (nome)
             {
-                case "RecepcionarLoteRpsV3": raiz = "EnviarLoteRpsResposta"; break;
-                case "ConsultarSituacaoLoteRpsV3": raiz = "ConsultarSituacaoLoteRpsResposta"; break;
-                case "ConsultarLoteRpsV3": raiz = "ConsultarLoteRpsResposta"; break;
-                case "ConsultarNfsePorRpsV3": raiz = "ConsultarNfseRpsResposta"; break;
-                case "ConsultarNfseV3": raiz = "ConsultarNfseResposta"; break;
-                case "CancelarNfse": raiz = "CancelarNfseResposta"; break;
+                case "RecepcionarLoteRpsV3": raiz = "EnviarLoteRpsResposta"; operacao = RecepcionarLoteRps; break;
+                case "ConsultarSituacaoLoteRpsV3": raiz = "ConsultarSituacaoLoteRpsResposta"; operacao = ConsultarSituacaoLoteRps; break;
+                case "ConsultarLoteRpsV3": raiz = "ConsultarLoteRpsResposta"; operacao = ConsultarLoteRps; break;
+                case "ConsultarNfsePorRpsV3": raiz = "ConsultarNfseRpsResposta"; operacao = ConsultarNfsePorRps; break;
+                case "ConsultarNfseV3": raiz = "ConsultarNfseResposta"; operacao = ConsultarNfse; break;
+                case "CancelarNfse": raiz = "CancelarNfseResposta"; operacao = CancelarNfse; break;
                 default: throw new ArgumentException("Operação desconhecida: " + nome);
             }
             XmlDocument r = new XmlDocument();
@@ -136,16 +137,7 @@ namespace prefeitura_fortaleza
                 if (!verificador.CheckSignature())
                     return Erro(r, "E160", "Assinatura digital inválida", "Assine o XML com o certificado do prestador");
             }
-
-            switch (nome)
-            {
-                case "RecepcionarLoteRpsV3": return RecepcionarLoteRps(dados, r);
-                case "ConsultarSituacaoLoteRpsV3": return ConsultarSituacaoLoteRps(dados, r);
-                case "ConsultarLoteRpsV3": return ConsultarLoteRps(dados, r);
-                case "ConsultarNfsePorRpsV3": return ConsultarNfsePorRps(dados, r);
-                case "ConsultarNfseV3": return ConsultarNfse(dados, r);
-                default: return CancelarNfse(dados, r);
-            }
+            return operacao(dados, r);
         }
 
         private string RecepcionarLoteRps(XmlDocument dados, XmlDocument r)
