@@ -105,9 +105,6 @@ namespace plugins
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
 
             xmlEnvio.XmlResolver = null;
-            // The reply is loaded here a first time. A non-XML reply throws before the try block
-            // below, so the caller sees the exception instead of an E99 response.
-            xmlEnvio.LoadXml(sResposta);
             XmlDocument xmlResNfse = new XmlDocument();
             xmlResNfse.XmlResolver = null;
 
@@ -119,6 +116,9 @@ namespace plugins
             XmlNodeList msgRetorno    = null;
             try
             {
+                // The reply is loaded here a first time. A non-XML reply throws into the catch
+                // below, which turns it into an E99 response.
+                xmlEnvio.LoadXml(sResposta);
                 xmlResNfse.LoadXml(sResposta);
                 nListProtocolo = xmlResNfse.GetElementsByTagName("Protocolo", "*");
                 nListNumLote = xmlResNfse.GetElementsByTagName("NumeroLote", "*");
@@ -142,12 +142,11 @@ namespace plugins
 
                         foreach (XmlNode node in nsMensRetorno)
                         {
-                            // Each MensagemRetorno is assumed to hold code, message and correction
-                            // as its first three children. A missing one throws, and the catch
-                            // turns that into E99.
+                            // Each MensagemRetorno holds code, message and an optional correction
+                            // as its children. A missing correction becomes an empty one.
                             sResposta += "<MensagemRetorno><Codigo>" + node.ChildNodes.Item(0).InnerText +
                                          "</Codigo><Mensagem>" + node.ChildNodes.Item(1).InnerText +
-                                         "</Mensagem><Correcao>" + node.ChildNodes.Item(2).InnerText +
+                                         "</Mensagem><Correcao>" + (node.ChildNodes.Item(2) != null ? node.ChildNodes.Item(2).InnerText : "") +
                                          "</Correcao></MensagemRetorno>";
                         }
                         resposta = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><EnviarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno>" +
@@ -202,12 +201,11 @@ namespace plugins
                 for (int i = 0; i < tentativas; i++)
                 {
                     resposta = ConsultarSituacaoLoteRps(beltaroConsultarLoteRpsEnvio, url, certificado);
-                    // If the reply has no Situacao tag, IndexOf returns -1, so the start and
-                    // length come out wrong and Substring either throws or returns unrelated text.
-                    // Nothing here catches that.
+                    // A reply without a Situacao tag carries only the city's messages, so it is
+                    // taken as final (3) and the lot query below reports them.
                     inicio = resposta.IndexOf("<Situacao>") + "<Situacao>".Length;
                     tamanho = resposta.IndexOf("</Situacao>") - inicio;
-                    situacao = resposta.Substring(inicio, tamanho);
+                    situacao = resposta.Contains("</Situacao>") ? resposta.Substring(inicio, tamanho) : "3";
                     Log.WriteLine("Situacao: " + situacao);
 
                     if (situacao.Equals("3") || situacao.Equals("4"))
@@ -286,6 +284,7 @@ namespace plugins
                 sResposta = proxyNovo.ConsultarLoteRpsV3(CABECALHO, sEnvio);
             }
             gsXmlPrefeitura = sResposta;
+            gsNumeroNota = "";
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
 
             try
@@ -314,7 +313,7 @@ namespace plugins
                     {
                         sResposta += "<MensagemRetorno><Codigo>" + node.ChildNodes.Item(0).InnerText +
                                         "</Codigo><Mensagem>" + node.ChildNodes.Item(1).InnerText +
-                                        "</Mensagem><Correcao>" + node.ChildNodes.Item(2).InnerText +
+                                        "</Mensagem><Correcao>" + (node.ChildNodes.Item(2) != null ? node.ChildNodes.Item(2).InnerText : "") +
                                         "</Correcao></MensagemRetorno>";
 
                         if (node.ChildNodes.Item(0).InnerText.Equals("A02") || node.ChildNodes.Item(0).InnerText.Equals("E4") || node.ChildNodes.Item(0).InnerText.Equals("E517")) situacao = "2";
@@ -385,14 +384,15 @@ namespace plugins
                 sResposta = proxyNovo.ConsultarNfsePorRpsV3(CABECALHO, sEnvio);
             }
             gsXmlPrefeitura = sResposta;
+            gsNumeroNota = "";
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
-
-            // Shortens the NFS-e number in the raw reply before it is parsed. When the flag is not
-            // "s", MontaCompNfse then shortens it again.
-            sResposta = verificaNumeroNfse(sResposta, envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item);
 
             try
             {
+                // Shortens the NFS-e number in the raw reply before it is parsed. When the flag
+                // is not "s", MontaCompNfse then shortens it again.
+                sResposta = verificaNumeroNfse(sResposta, envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item);
+
                 XmlDocument xmlResNfse = new XmlDocument();
                 xmlResNfse.XmlResolver = null;
                 xmlResNfse.LoadXml(sResposta);
@@ -483,6 +483,7 @@ namespace plugins
                 sResposta = proxyNovo.ConsultarNfseV3(CABECALHO, sEnvio);
             }
             gsXmlPrefeitura = sResposta;
+            gsNumeroNota = "";
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
 
             try
@@ -577,6 +578,7 @@ namespace plugins
                 sResposta = proxyNovo.CancelarNfse(sEnvio);
             }
             gsXmlPrefeitura = sResposta;
+            gsNumeroNota = "";
 
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
 
@@ -1004,8 +1006,8 @@ namespace plugins
                 nfseDest.ValoresNfse.BaseCalculoSpecified = false;
                 nfseDest.ValoresNfse.AliquotaSpecified = false;
                 nfseDest.ValoresNfse.ValorIssSpecified = false;
-                // Each tax is subtracted only when its Specified flag is false.
-                nfseDest.ValoresNfse.ValorLiquidoNfse = nfseOrig.Servico.Valores.ValorServicos - (nfseOrig.Servico.Valores.ValorPisSpecified ? 0 : nfseOrig.Servico.Valores.ValorPis) - (nfseOrig.Servico.Valores.ValorCofinsSpecified ? 0 : nfseOrig.Servico.Valores.ValorCofins) - (nfseOrig.Servico.Valores.ValorInssSpecified ? 0 : nfseOrig.Servico.Valores.ValorInss) - (nfseOrig.Servico.Valores.ValorIrSpecified ? 0 : nfseOrig.Servico.Valores.ValorIr) - (nfseOrig.Servico.Valores.ValorCsllSpecified ? 0 : nfseOrig.Servico.Valores.ValorCsll);
+                // Each tax is subtracted only when its Specified flag is true.
+                nfseDest.ValoresNfse.ValorLiquidoNfse = nfseOrig.Servico.Valores.ValorServicos - (nfseOrig.Servico.Valores.ValorPisSpecified ? nfseOrig.Servico.Valores.ValorPis : 0) - (nfseOrig.Servico.Valores.ValorCofinsSpecified ? nfseOrig.Servico.Valores.ValorCofins : 0) - (nfseOrig.Servico.Valores.ValorInssSpecified ? nfseOrig.Servico.Valores.ValorInss : 0) - (nfseOrig.Servico.Valores.ValorIrSpecified ? nfseOrig.Servico.Valores.ValorIr : 0) - (nfseOrig.Servico.Valores.ValorCsllSpecified ? nfseOrig.Servico.Valores.ValorCsll : 0);
             }
             nfseDest.ValorCreditoSpecified = false;
             if (nfseOrig.PrestadorServico != null && nfseOrig.PrestadorServico.Endereco != null)
@@ -1260,7 +1262,7 @@ namespace plugins
             string data = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
             string numeroNfseFormatado = "";
 
-            if (CarregaParamNumeroNotaPrefeitura(cnpj))
+            if (!CarregaParamNumeroNotaPrefeitura(cnpj))
             {
                 numeroNfseFormatado = retornaNumeroNfse(numeroNfse);
             }
@@ -1299,9 +1301,8 @@ namespace plugins
             string dataComp = "";
             string numeroNfseFormatado = "";
 
-            // The test is negated: the number is shortened only when the flag is not "s".
-            // MontaRetCancelamento shortens when the flag is "s". Keep each condition as it is
-            // unless both call paths are checked together.
+            // The test is negated: the number is shortened only when the flag is not "s", as
+            // MontaRetCancelamento does.
             if (!CarregaParamNumeroNotaPrefeitura(cnpj))
             {
                 numeroNfseFormatado = retornaNumeroNfse(nListNumero[0].InnerText);
@@ -1310,8 +1311,7 @@ namespace plugins
                 numeroNfseFormatado = nListNumero[0].InnerText;
 
             // The unshortened number is kept because the Beltaro query methods use it afterwards
-            // to store the city's raw reply. Because it is instance state, it carries over into
-            // later calls on the same object.
+            // to store the city's raw reply. Each of them clears it once the city has replied.
             gsNumeroNota = nListNumero[0].InnerText;
 
             if (nListInfDecl != null && nListInfDecl.Count > 0)

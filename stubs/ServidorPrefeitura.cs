@@ -150,7 +150,7 @@ namespace prefeitura_fortaleza
             foreach (XmlElement inf in rps)
             {
                 if (Texto(Primeiro(inf, "Prestador"), "Cnpj") != cnpj)
-                    return Erro(r, "E46", "O CNPJ do prestador do RPS " + Texto(inf, "Numero") + " difere do CNPJ do lote", "Envie num lote só RPS do prestador do lote");
+                    return Erro(r, "E46", "O CNPJ do prestador do RPS " + Texto(inf, "Numero") + " difere do CNPJ do lote", null);
             }
 
             string protocolo = DateTime.Now.ToString("yyyyMMdd") + (++protocolos).ToString("D6");
@@ -177,7 +177,7 @@ namespace prefeitura_fortaleza
             if (lote == null)
                 return Erro(r, "E86", "Protocolo não encontrado para este prestador", "Confira o protocolo e o CNPJ");
             if (lote.Situacao == 2)
-                return Erro(r, "E4", "Lote ainda não processado", "Consulte o lote novamente mais tarde");
+                return Erro(r, "E4", "Lote ainda não processado", null);
             if (lote.Situacao == 3)
                 return Erros(r, lote.Mensagens);
             XmlElement lista = Filho(r.DocumentElement, "ListaNfse", null);
@@ -318,7 +318,8 @@ namespace prefeitura_fortaleza
                 XmlElement mensagem = Filho(lista, "MensagemRetorno", null);
                 Filho(mensagem, "Codigo", m[0]);
                 Filho(mensagem, "Mensagem", m[1]);
-                Filho(mensagem, "Correcao", m[2]);
+                if (m[2] != null) // the city leaves out Correcao where it has none to suggest
+                    Filho(mensagem, "Correcao", m[2]);
             }
             return r.OuterXml;
         }

@@ -86,6 +86,7 @@ namespace tests
             plugin.BeltaroCancelarNfse(envio, url, null, ref resposta);
             Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>E79</Codigo>", resposta);
             Assert.DoesNotContain("<RetCancelamento>", resposta);
+            Assert.Contains("<Sucesso>true</Sucesso>", File.ReadAllText("XmlPrefeitura/" + CNPJ + "_1_cancelamento.xml"));
         }
     }
 }
