@@ -1327,7 +1327,7 @@ namespace plugins
 
             // This fixed "2" is written as IncentivoFiscal. The city's own incentive flag from the
             // reply is not read here.
-            string natOper = "2";
+            string incentivoFiscal = "2";
 
 
             XmlNodeList nListDtEmissao = xmlDocObj.GetElementsByTagName("DataEmissao", "*");
@@ -1356,14 +1356,14 @@ namespace plugins
             // The first Numero element in document order becomes the NFS-e number, and the first
             // CodigoVerificacao is indexed without a count check. A reply that has neither throws
             // here, and the callers turn that into their E99 response.
-            string confirmacao = "<CompNfse><Nfse versao=\"2.00\"><InfNfse><Numero>" + numeroNfseFormatado + "</Numero>" +
+            string compNfse = "<CompNfse><Nfse versao=\"2.00\"><InfNfse><Numero>" + numeroNfseFormatado + "</Numero>" +
             "<CodigoVerificacao>" + nListCodVer[0].InnerText + "</CodigoVerificacao>" +
             "<DataEmissao>" + dataHora + "</DataEmissao>";
             if (nListNfseSub != null && nListNfseSub.Count > 0)
             {
-                confirmacao = confirmacao + "<NfseSubstituida>" + nListNfseSub[0].InnerText + "</NfseSubstituida>";
+                compNfse = compNfse + "<NfseSubstituida>" + nListNfseSub[0].InnerText + "</NfseSubstituida>";
             }
-            confirmacao = confirmacao +
+            compNfse = compNfse +
             "<DeclaracaoPrestacaoServico><InfDeclaracaoPrestacaoServico><Rps><IdentificacaoRps><Numero>" +
             ((numIdRps.Trim() != "") ? numIdRps : "0") + "</Numero>" +
             "<Serie>" +
@@ -1373,11 +1373,11 @@ namespace plugins
             "<DataEmissao>" + dataComp + "</DataEmissao><Status>1</Status></Rps>" +
             "<Competencia>" + dataComp + "</Competencia>";
             if (nListOptanteSN != null && nListOptanteSN.Count > 0)
-                confirmacao = confirmacao + "<OptanteSimplesNacional>" + nListOptanteSN[0].InnerText + "</OptanteSimplesNacional>";
+                compNfse = compNfse + "<OptanteSimplesNacional>" + nListOptanteSN[0].InnerText + "</OptanteSimplesNacional>";
 
-            confirmacao = confirmacao + "<IncentivoFiscal>" + natOper + "</IncentivoFiscal>";
-            confirmacao = confirmacao + "</InfDeclaracaoPrestacaoServico></DeclaracaoPrestacaoServico></InfNfse></Nfse></CompNfse>";
-            return confirmacao;
+            compNfse = compNfse + "<IncentivoFiscal>" + incentivoFiscal + "</IncentivoFiscal>";
+            compNfse = compNfse + "</InfDeclaracaoPrestacaoServico></DeclaracaoPrestacaoServico></InfNfse></Nfse></CompNfse>";
+            return compNfse;
         }
 
         #endregion
