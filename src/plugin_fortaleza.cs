@@ -52,7 +52,7 @@ namespace plugins
 
             enviar_lote_rps_envio_v03.EnviarLoteRpsEnvio enviarNovo = ConverteEnviarLoteRpsEnvio(envio);
 
-            Stream stream = new MemoryStream(512000); // 512000
+            Stream stream = new MemoryStream(512000);
             XmlSerializer serializer = new XmlSerializer(typeof(enviar_lote_rps_envio_v03.EnviarLoteRpsEnvio));
             serializer.Serialize(stream, enviarNovo, null);
             stream.Seek(0, SeekOrigin.Begin);
@@ -104,7 +104,6 @@ namespace plugins
 
             Log.WriteLine("RESPOSTA\r\n" + sResposta);
 
-            xmlEnvio.XmlResolver = null;
             XmlDocument xmlResNfse = new XmlDocument();
             xmlResNfse.XmlResolver = null;
 
@@ -112,20 +111,14 @@ namespace plugins
             XmlNodeList nListNumLote = null;
             XmlNodeList nListDtaRetorno = null;
             XmlNodeList nsMensRetorno = null;
-            XmlNodeList codRetorno    = null;
-            XmlNodeList msgRetorno    = null;
             try
             {
-                // The reply is loaded here a first time. A non-XML reply throws into the catch
-                // below, which turns it into an E99 response.
-                xmlEnvio.LoadXml(sResposta);
+                // A non-XML reply throws into the catch below, which turns it into an E99 response.
                 xmlResNfse.LoadXml(sResposta);
                 nListProtocolo = xmlResNfse.GetElementsByTagName("Protocolo", "*");
                 nListNumLote = xmlResNfse.GetElementsByTagName("NumeroLote", "*");
                 nListDtaRetorno = xmlResNfse.GetElementsByTagName("DataRecebimento", "*");
                 nsMensRetorno = xmlResNfse.GetElementsByTagName("MensagemRetorno", "*");
-                codRetorno = xmlResNfse.GetElementsByTagName("Codigo", "*");
-                msgRetorno = xmlResNfse.GetElementsByTagName("Mensagem", "*");
                 // If a protocol is present, the lot was received. NumeroLote and DataRecebimento
                 // are assumed present alongside it, since [0] is indexed without a count check.
                 if (nListProtocolo != null && nListProtocolo.Count > 0)
@@ -1419,7 +1412,7 @@ namespace plugins
                 }
             }
 
-            return valor.Equals("s") ? true : false;
+            return valor.Equals("s");
         }
 
         /// <summary>
