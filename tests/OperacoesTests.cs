@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests
 {
-    /// <summary>One test a job, each through the plug-in and the city's replacement.</summary>
+    /// <summary>One test per operation of the plug-in, each through the city's replacement.</summary>
     public class OperacoesTests : Cenario
     {
         [Fact]

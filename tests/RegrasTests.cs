@@ -11,7 +11,7 @@ using Xunit;
 
 namespace tests
 {
-    /// <summary>The rules that the jobs rest on.</summary>
+    /// <summary>The rules that the operations rest on: conversion, NFS-e number, signature, schema.</summary>
     public class RegrasTests : Cenario
     {
         [Fact]
